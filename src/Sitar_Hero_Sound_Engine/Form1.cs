@@ -187,8 +187,6 @@ namespace Sitar_Hero_Sound_Engine
 
         private void Cheer()
         {
-            // ResetCheer_Tick never clears cheerrepeat, so after the first cheer no later "c"
-            // request plays another one.
             if (!cheerrepeat)
             {
                 m_objFilterGraph = new QuartzTypeLib.FilgraphManager();
@@ -268,7 +266,7 @@ namespace Sitar_Hero_Sound_Engine
 
         private void ResetCheer_Tick(object sender, EventArgs e)
         {
-            
+            cheerrepeat = false;
         }
 
         private void SongLength_Tick(object sender, EventArgs e)

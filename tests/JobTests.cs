@@ -1,0 +1,130 @@
+using System.Threading;
+using Xunit;
+using Timer = System.Windows.Forms.Timer;
+
+namespace Sitar_Hero_Sound_Engine.Tests
+{
+    public class JobTests
+    {
+        // J1: on Load it saves the volume and reads Song.txt; both timers poll until "e" closes it.
+        [Fact]
+        public void StartsSavesTheVolumeAndPollsUntilExit()
+        {
+            uint saved = Game.Level();
+            using (var game = new Game(""))
+            {
+                Assert.Equal(saved, (uint)game.Field("Volume"));
+                Assert.Equal("", game.Field("Song"));
+                Assert.True(((Timer)game.Field("CheckFile")).Enabled);
+                Assert.True(((Timer)game.Field("CheckSong")).Enabled);
+                game.Write("MissedNote.txt", "e");
+                Assert.True(game.Ended(10000));
+            }
+        }
+
+        // J2: " " means no song yet and CheckSong keeps polling; a name plays once and stops it.
+        [Fact]
+        public void PlaysTheSongOnceItIsNamed()
+        {
+            using (var game = new Game(" "))
+            {
+                Thread.Sleep(200);
+                Assert.True(((Timer)game.Field("CheckSong")).Enabled);
+                game.Write("Song.txt", "my song");
+                Assert.True(Game.Until(() => !((Timer)game.Field("CheckSong")).Enabled));
+                Assert.Equal("my song", game.Field("Song"));
+            }
+        }
+
+        // J3: "b" plays boo.wav and empties Cheer-Boo.txt; another "b" inside 18 s plays nothing.
+        [Fact]
+        public void BooPlaysOnceAndEmptiesCheerBoo()
+        {
+            using (var game = new Game(""))
+            {
+                game.Write("Cheer-Boo.txt", "b");
+                Assert.True(Game.Until(() => game.Read("Cheer-Boo.txt") == ""));
+                Assert.Equal("boo.wav", game.Rendered());
+                object graph = game.Field("m_objFilterGraph");
+                game.Write("Cheer-Boo.txt", "b");
+                Thread.Sleep(300);
+                Assert.Equal("b", game.Read("Cheer-Boo.txt"));
+                Assert.Same(graph, game.Field("m_objFilterGraph"));
+            }
+        }
+
+        // J4: "c" plays cheer.wav, and plays it again only once ResetCheer has ticked.
+        [Fact]
+        public void CheerPlaysAgainOnlyAfterResetCheer()
+        {
+            using (var game = new Game(""))
+            {
+                game.Write("Cheer-Boo.txt", "c");
+                Assert.True(Game.Until(() => game.Field("m_objFilterGraph") != null));
+                Assert.Equal("cheer.wav", game.Rendered());
+                object graph = game.Field("m_objFilterGraph");
+                Thread.Sleep(300);
+                Assert.Same(graph, game.Field("m_objFilterGraph"));
+                game.On(() => ((Timer)game.Field("ResetCheer")).Interval = 50);
+                Assert.True(Game.Until(() => game.Field("m_objFilterGraph") != graph));
+            }
+        }
+
+        // J5: "m" sets the muted level, (saved / 10) * 2.
+        [Fact]
+        public void MissedNoteMutesTheVolume()
+        {
+            uint saved = Game.Level();
+            using (var game = new Game("my song"))
+            {
+                game.Write("MissedNote.txt", "m");
+                Assert.True(Game.Until(() => Game.Level() == saved / 10 * 2));
+            }
+        }
+
+        // J5 during "we will rock you": the last boo is paused and the volume stays as it is.
+        [Fact]
+        public void MissedNoteInWeWillRockYouPausesTheBooInstead()
+        {
+            uint saved = Game.Level();
+            using (var game = new Game("we will rock you"))
+            {
+                game.Write("Cheer-Boo.txt", "b");
+                Assert.True(Game.Until(() => game.Read("Cheer-Boo.txt") == ""));
+                game.Write("MissedNote.txt", "m");
+                Thread.Sleep(300);
+                Assert.Equal(saved, Game.Level());
+                Assert.False(game.Ended(0));
+            }
+        }
+
+        // J6: "h" after "m" sets the saved level back.
+        [Fact]
+        public void HitRestoresTheSavedVolume()
+        {
+            uint saved = Game.Level();
+            using (var game = new Game("my song"))
+            {
+                game.Write("MissedNote.txt", "m");
+                Assert.True(Game.Until(() => Game.Level() != saved));
+                game.Write("MissedNote.txt", "h");
+                Assert.True(Game.Until(() => Game.Level() == saved));
+            }
+        }
+
+        // J7: "e" closes the form, FormClosing sets the saved level back and Application.Run returns.
+        [Fact]
+        public void ExitClosesAndRestoresTheSavedVolume()
+        {
+            uint saved = Game.Level();
+            using (var game = new Game("my song"))
+            {
+                game.Write("MissedNote.txt", "m");
+                Assert.True(Game.Until(() => Game.Level() != saved));
+                game.Write("MissedNote.txt", "e");
+                Assert.True(game.Ended(10000));
+                Assert.Equal(saved, Game.Level());
+            }
+        }
+    }
+}
