@@ -16,13 +16,20 @@ namespace Sitar_Hero_Sound_Engine.Tests
     {
         Form1 form;
         readonly Thread thread;
+        Exception crash;
 
+        /// <summary>
+        /// A null song writes none of the three text files, as before the game has written them.
+        /// </summary>
         public Game(string song)
         {
             Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-            File.WriteAllText("Song.txt", song);
-            File.WriteAllText("Cheer-Boo.txt", "");
-            File.WriteAllText("MissedNote.txt", "");
+            if (song != null)
+            {
+                File.WriteAllText("Song.txt", song);
+                File.WriteAllText("Cheer-Boo.txt", "");
+                File.WriteAllText("MissedNote.txt", "");
+            }
             foreach (string wav in new[] { "boo.wav", "cheer.wav", "my song.wav", "we will rock you.wav" })
                 WriteWav(wav);
             var loaded = new ManualResetEventSlim();
@@ -30,7 +37,14 @@ namespace Sitar_Hero_Sound_Engine.Tests
             {
                 form = new Form1();
                 form.Load += (s, e) => loaded.Set();
-                Application.Run(form);
+                try
+                {
+                    Application.Run(form);
+                }
+                catch (Exception e)
+                {
+                    crash = e;
+                }
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
@@ -38,9 +52,16 @@ namespace Sitar_Hero_Sound_Engine.Tests
                 throw new TimeoutException("Form1 did not load");
         }
 
+        /// <summary>
+        /// Runs read on Form1's thread; fails if Form1 ends first, with the exception that ended it.
+        /// </summary>
         public T On<T>(Func<T> read)
         {
-            return (T)form.Invoke(read);
+            IAsyncResult call = form.BeginInvoke(read);
+            while (!call.IsCompleted)
+                if (Ended(10) && !call.IsCompleted)
+                    throw new Exception("Form1 has ended", crash);
+            return (T)form.EndInvoke(call);
         }
 
         public void Write(string file, string text)

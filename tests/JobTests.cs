@@ -22,6 +22,21 @@ namespace Sitar_Hero_Sound_Engine.Tests
             }
         }
 
+        // J1 to J3 before the game has written any text file: the helper keeps polling, then plays.
+        [Fact]
+        public void WaitsForTheGameToWriteItsFiles()
+        {
+            using (var game = new Game(null))
+            {
+                Thread.Sleep(200);
+                Assert.True(((Timer)game.Field("CheckSong")).Enabled);
+                game.Write("Song.txt", "my song");
+                Assert.True(Game.Until(() => !((Timer)game.Field("CheckSong")).Enabled));
+                game.Write("Cheer-Boo.txt", "b");
+                Assert.True(Game.Until(() => game.Read("Cheer-Boo.txt") == ""));
+            }
+        }
+
         // J2: " " means no song yet and CheckSong keeps polling; a name plays once and stops it.
         [Fact]
         public void PlaysTheSongOnceItIsNamed()
@@ -65,7 +80,8 @@ namespace Sitar_Hero_Sound_Engine.Tests
                 object graph = game.Field("m_objFilterGraph");
                 Thread.Sleep(300);
                 Assert.Same(graph, game.Field("m_objFilterGraph"));
-                game.On(() => ((Timer)game.Field("ResetCheer")).Interval = 50);
+                var resetCheer = (Timer)game.Field("ResetCheer");
+                game.On(() => resetCheer.Interval = 50);
                 Assert.True(Game.Until(() => game.Field("m_objFilterGraph") != graph));
             }
         }
@@ -82,16 +98,18 @@ namespace Sitar_Hero_Sound_Engine.Tests
             }
         }
 
-        // J5 during "we will rock you": the last boo is paused and the volume stays as it is.
+        // J5 during "we will rock you": the last boo is paused, if one has played, and the volume
+        // stays as it is.
         [Fact]
         public void MissedNoteInWeWillRockYouPausesTheBooInstead()
         {
             uint saved = Game.Level();
             using (var game = new Game("we will rock you"))
             {
+                game.Write("MissedNote.txt", "m");
+                Thread.Sleep(300);
                 game.Write("Cheer-Boo.txt", "b");
                 Assert.True(Game.Until(() => game.Read("Cheer-Boo.txt") == ""));
-                game.Write("MissedNote.txt", "m");
                 Thread.Sleep(300);
                 Assert.Equal(saved, Game.Level());
                 Assert.False(game.Ended(0));

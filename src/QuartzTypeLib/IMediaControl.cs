@@ -25,6 +25,12 @@ namespace QuartzTypeLib
         void Pause();
         
         /// <summary>
+        /// Holds the two slots of Stop and GetState, which Form1 does not call, so that RenderFile
+        /// keeps its own slot in the vtable.
+        /// </summary>
+        void _VtblGap1_2();
+        
+        /// <summary>
         /// Builds the filter graph for the named file; Form1 calls this before Run.
         /// </summary>
         [DispId(1610743812)]

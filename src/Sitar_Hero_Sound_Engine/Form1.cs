@@ -27,12 +27,12 @@ namespace Sitar_Hero_Sound_Engine
         int Counter = 0;
         bool boorepeat = false;
         bool cheerrepeat = false;
-        private string Song;
-        private string MissNote;
+        private string Song = "";
+        private string MissNote = "";
         bool SongFinished = true;
         private uint Volume;
         uint Mute = 40;
-        private string Contents;
+        private string Contents = "";
         private enum MediaStatus
         {
             None = 0,
@@ -97,8 +97,6 @@ namespace Sitar_Hero_Sound_Engine
             catch (Exception er)
             {
             }
-            // Contents stays null until one read succeeds, and a null value throws here on every
-            // tick.
             if (Contents.StartsWith("b"))
                 Boo();
             if (Contents.StartsWith("c"))
@@ -113,8 +111,6 @@ namespace Sitar_Hero_Sound_Engine
         private void CheckSong_Tick(object sender, EventArgs e)
         {
            ReadSong();
-            // Song is null if Song.txt has never been read, and null passes both comparisons, so
-            // PlaySong then looks for a file named ".wav".
             if (Song != "" && Song != " ")
             {
                PlaySong();
@@ -227,9 +223,9 @@ namespace Sitar_Hero_Sound_Engine
              {
                 if (Song == "we will rock you")
                 {
-                    // Pauses only the last boo or cheer graph, and m_objMediaControl is null if
-                    // neither has played yet.
-                    m_objMediaControl.Pause();
+                    // Pauses only the last boo or cheer graph, if either has played yet.
+                    if (m_objMediaControl != null)
+                        m_objMediaControl.Pause();
                 }
                 else
                     waveOutSetVolume(IntPtr.Zero, (Mute));

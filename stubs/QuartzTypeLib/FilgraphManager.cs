@@ -18,6 +18,10 @@ namespace QuartzTypeLib
     {
         SoundPlayer player;
 
+        public void _VtblGap1_2()
+        {
+        }
+
         public void RenderFile(string strFilename)
         {
             player = new SoundPlayer(strFilename);
