@@ -162,7 +162,6 @@ namespace Sitar_Hero_Sound_Engine
                 m_objFilterGraph.RenderFile("boo.wav");
                 m_objBasicAudio = m_objFilterGraph as QuartzTypeLib.IBasicAudio;
                 m_objMediaEvent = m_objFilterGraph as QuartzTypeLib.IMediaEvent;
-                m_objMediaEvent = m_objFilterGraph as QuartzTypeLib.IMediaEvent;
                 m_objMediaEventEx = m_objFilterGraph as QuartzTypeLib.IMediaEventEx;
                 m_objMediaPosition = m_objFilterGraph as QuartzTypeLib.IMediaPosition;
                 m_objMediaControl = m_objFilterGraph as QuartzTypeLib.IMediaControl;
@@ -188,7 +187,6 @@ namespace Sitar_Hero_Sound_Engine
                 m_objFilterGraph = new QuartzTypeLib.FilgraphManager();
                 m_objFilterGraph.RenderFile("cheer.wav");
                 m_objBasicAudio = m_objFilterGraph as QuartzTypeLib.IBasicAudio;
-                m_objMediaEvent = m_objFilterGraph as QuartzTypeLib.IMediaEvent;
                 m_objMediaEvent = m_objFilterGraph as QuartzTypeLib.IMediaEvent;
                 m_objMediaEventEx = m_objFilterGraph as QuartzTypeLib.IMediaEventEx;
                 m_objMediaPosition = m_objFilterGraph as QuartzTypeLib.IMediaPosition;
