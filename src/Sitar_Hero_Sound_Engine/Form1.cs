@@ -72,7 +72,7 @@ namespace Sitar_Hero_Sound_Engine
             waveOutGetVolume(IntPtr.Zero, out Volume);
 
             // Integer division first, so the muted level is about a fifth of the saved volume;
-            // e.g. 0xFFFF / 10 * 2 = 13106 for the whole packed value.
+            // e.g. 0xFFFFFFFF (both channels full) / 10 * 2 = 0x33333332 for the whole packed value.
             Mute = ((Volume / 10) * 2);
 
             appPath = Path.GetDirectoryName(Application.ExecutablePath);
