@@ -6,7 +6,7 @@ namespace Sitar_Hero_Sound_Engine.Tests
 {
     public class JobTests
     {
-        // J1: on Load it saves the volume and reads Song.txt; both timers poll until "e" closes it.
+        // On Load it saves the volume and reads Song.txt; both timers poll until "e" closes it.
         [Fact]
         public void StartsSavesTheVolumeAndPollsUntilExit()
         {
@@ -22,7 +22,7 @@ namespace Sitar_Hero_Sound_Engine.Tests
             }
         }
 
-        // J1 to J3 before the game has written any text file: the helper keeps polling, then plays.
+        // Before the game has written any text file the helper keeps polling, then plays and boos.
         [Fact]
         public void WaitsForTheGameToWriteItsFiles()
         {
@@ -37,7 +37,7 @@ namespace Sitar_Hero_Sound_Engine.Tests
             }
         }
 
-        // J2: " " means no song yet and CheckSong keeps polling; a name plays once and stops it.
+        // " " means no song yet and CheckSong keeps polling; a name plays once and stops it.
         [Fact]
         public void PlaysTheSongOnceItIsNamed()
         {
@@ -51,7 +51,7 @@ namespace Sitar_Hero_Sound_Engine.Tests
             }
         }
 
-        // J3: "b" plays boo.wav and empties Cheer-Boo.txt; another "b" inside 18 s plays nothing.
+        // "b" plays boo.wav and empties Cheer-Boo.txt; another "b" inside 18 s plays nothing.
         [Fact]
         public void BooPlaysOnceAndEmptiesCheerBoo()
         {
@@ -68,7 +68,7 @@ namespace Sitar_Hero_Sound_Engine.Tests
             }
         }
 
-        // J4: "c" plays cheer.wav, and plays it again only once ResetCheer has ticked.
+        // "c" plays cheer.wav, and plays it again only once ResetCheer has ticked.
         [Fact]
         public void CheerPlaysAgainOnlyAfterResetCheer()
         {
@@ -86,7 +86,7 @@ namespace Sitar_Hero_Sound_Engine.Tests
             }
         }
 
-        // J5: "m" sets the muted level, (saved / 10) * 2.
+        // "m" sets the muted level, (saved / 10) * 2.
         [Fact]
         public void MissedNoteMutesTheVolume()
         {
@@ -98,7 +98,7 @@ namespace Sitar_Hero_Sound_Engine.Tests
             }
         }
 
-        // J5 during "we will rock you": the last boo is paused, if one has played, and the volume
+        // "m" during "we will rock you": the last boo is paused, if one has played, and the volume
         // stays as it is.
         [Fact]
         public void MissedNoteInWeWillRockYouPausesTheBooInstead()
@@ -116,7 +116,7 @@ namespace Sitar_Hero_Sound_Engine.Tests
             }
         }
 
-        // J6: "h" after "m" sets the saved level back.
+        // "h" after "m" sets the saved level back.
         [Fact]
         public void HitRestoresTheSavedVolume()
         {
@@ -130,7 +130,7 @@ namespace Sitar_Hero_Sound_Engine.Tests
             }
         }
 
-        // J7: "e" closes the form, FormClosing sets the saved level back and Application.Run returns.
+        // "e" closes the form, FormClosing sets the saved level back and Application.Run returns.
         [Fact]
         public void ExitClosesAndRestoresTheSavedVolume()
         {
